@@ -1,0 +1,7 @@
+namespace ProductDataFinal.App_Data
+{
+    public class ComplexType1
+    {
+
+    }
+}
