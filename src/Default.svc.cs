@@ -14,6 +14,8 @@ using System.Net.Mail;
 using ProductDataFinal.App_Data;
 using System.Data.Entity.Core.Objects;
 using System.ServiceModel.Activation;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
 
 namespace ProductDataFinal
 {
@@ -583,7 +585,8 @@ namespace ProductDataFinal
         {
 
             HttpContext context = HttpContext.Current;
-            string ipAddress = context.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
+            var props = (context == null) ? OperationContext.Current.IncomingMessageProperties : null;
+            string ipAddress = (context == null) ? ((HttpRequestMessageProperty)props[HttpRequestMessageProperty.Name]).Headers["X-Forwarded-For"] : context.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
 
             if (!string.IsNullOrEmpty(ipAddress))
             {
@@ -594,7 +597,7 @@ namespace ProductDataFinal
                 }
             }
 
-            return context.Request.ServerVariables["REMOTE_ADDR"];
+            return (context == null) ? ((RemoteEndpointMessageProperty)props[RemoteEndpointMessageProperty.Name]).Address : context.Request.ServerVariables["REMOTE_ADDR"];
         }
 
         public void SendErrors(Exception ex, string param)
