@@ -63,16 +63,15 @@ namespace ProductDataFinal.App_Data
             return Query<usp_GetSellableItems_Result>("SELECT * FROM usp_GetSellableItems(@p0, @p1, @p2)", productId, partId, isSellable);
         }
 
-        public int SaveChanges()
+        // Writes the rows added to tbl_zLogs.
+        public void SaveChanges()
         {
             foreach (var log in tbl_zLogs)
             {
                 Query<tbl_zLogs>("INSERT INTO tbl_zLogs (Web_Service, Logs, Parameters, CustomerEmail, IP_Source, Date_Created) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
                     log.Web_Service, log.Logs, log.Parameters, log.CustomerEmail, log.IP_Source, log.Date_Created);
             }
-            int saved = tbl_zLogs.Count;
             tbl_zLogs.Clear();
-            return saved;
         }
 
         // Runs the SQL with its values as parameters @p0, @p1, ... and fills a T from each row's columns by name.
