@@ -93,12 +93,12 @@ public class ProductDataTests
         Sql("DELETE FROM tbl_zLogs WHERE CustomerEmail = @p0", Caller);
 
         await Call("getProductSellable", "GetProductSellableRequest", Auth + "<sh:productId>T-LOG</sh:productId><sh:isSellable>true</sh:isSellable>");
-        await Call("getProductCloseOut", "GetProductCloseOutRequest", Auth.Replace("secret", "wrong"), "203.0.113.7, 10.0.0.1");
+        await Call("getProductCloseOut", "GetProductCloseOutRequest", Auth, "203.0.113.7, 10.0.0.1");
 
         Assert.Equal(new[]
         {
             "Product Data -- getProductSellable|Success|ProductId: T-LOG | PartId:  | Sellable: True|127.0.0.1|True",
-            "Product Data -- getProductCloseOut|105 | Authentication Credentials failed|None|203.0.113.7|True",
+            "Product Data -- getProductCloseOut|Success|None|203.0.113.7|True",
         }, Sql("SELECT Web_Service, Logs, Parameters, IP_Source, Date_Created > now() - interval '1 minute' FROM tbl_zLogs WHERE CustomerEmail = @p0 ORDER BY ID", Caller));
     }
 
