@@ -27,9 +27,9 @@ pg_lsclusters -h | grep -q online || pg_ctlcluster 15 main start
 if ! runuser -u postgres -- psql -tAc "SELECT 1 FROM pg_database WHERE datname = 'PromoStandardDB'" | grep -q 1; then
   runuser -u postgres -- psql -q -c "CREATE ROLE promostandards LOGIN PASSWORD 'promostandards'" \
     -c 'CREATE DATABASE "PromoStandardDB" OWNER promostandards'
-  PGPASSWORD=promostandards psql -h 127.0.0.1 -U promostandards -d PromoStandardDB -v ON_ERROR_STOP=1 -q \
-    -f src/App_Data/PromoStandardDB.sql
 fi
+PGPASSWORD=promostandards PGOPTIONS='-c client_min_messages=warning' psql -h 127.0.0.1 -U promostandards \
+  -d PromoStandardDB -v ON_ERROR_STOP=1 -q -f src/App_Data/PromoStandardDB.sql
 
 grep -q ' smtp.emailsrvr.com$' /etc/hosts || echo '127.0.0.1 smtp.emailsrvr.com' >> /etc/hosts
 if ! pgrep -f 'DebuggingServer 127.0.0.1:587' >/dev/null; then
