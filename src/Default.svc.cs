@@ -157,6 +157,7 @@ namespace ProductDataFinal
 
                         // Extract the Dimension of the Product
                         var prod_dimension = db.usp_GetProductDimension(pd.ProductCode).ToList();
+                        Dimension = new PromoStandards.InventoryService.Contract.v1.Dimension();
 
                         foreach (var dimens in prod_dimension)
                         {

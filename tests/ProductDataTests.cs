@@ -26,8 +26,9 @@ public class ProductDataTests
     public async Task GetProduct_AnswersProductWithKeywordsCategoriesRelatedAndParts()
     {
         Product("T-GP", "ink,write");
-        Part("T-GP", "T-GP-1", height: "5.25");
-        Part("T-GP", "T-GP-2", height: "n/a");
+        Part("T-GP", "T-GP-1", height: "n/a");
+        Part("T-GP", "T-GP-2", height: "5.25");
+        Part("T-GP", "T-GP-3", height: null);
         Sql("INSERT INTO tbl_ProductPartColor (ProductID, Name, ColorCode) SELECT ID, @p1, @p2 FROM tbl_ProductPart WHERE ProductCode = @p0", "T-GP-1", "Black", "#000000");
         Sql("INSERT INTO tbl_ProductPartColor (ProductID, Name, ColorCode) SELECT ID, @p1, @p2 FROM tbl_ProductPart WHERE ProductCode = @p0", "T-GP-2", "Red", "#FF0000");
         Sql("INSERT INTO tbl_ProductCategory VALUES (@p0, @p1, @p2), (@p0, @p3, @p4)", "T-GP", "Pens", "", "Office", "Desk");
@@ -42,9 +43,10 @@ public class ProductDataTests
         Assert.Equal(new[] { "Desk" }, Values(product, "subCategory"));
         Assert.Equal(new[] { "Common Grouping", "T-REL", "T-REL-1" }, Leaves(product.Element(Service + "RelatedProductArray")));
         var parts = product.Element(Service + "ProductPartArray").Elements(Service + "ProductPart").ToList();
-        Assert.Equal(new[] { "T-GP-1", "T-GP-2" }, parts.Select(p => p.Element(Service + "partId").Value));
+        Assert.Equal(new[] { "T-GP-1", "T-GP-2", "T-GP-3" }, parts.Select(p => p.Element(Service + "partId").Value));
         Assert.Equal(new[] { "Black", "#000000", "Red", "#FF0000" }, parts.SelectMany(p => Leaves(p.Element(Service + "ColorArray"))));
-        Assert.Equal(new[] { "5.25", "0" }, parts.Select(p => p.Element(Service + "Dimension").Element(Service + "height").Value));
+        // A part with no dimension row answers no dimensions, not the previous part's.
+        Assert.Equal(new[] { "0", "5.25", "0" }, parts.Select(p => p.Element(Service + "Dimension").Element(Service + "height").Value));
     }
 
     [Fact]
@@ -180,7 +182,7 @@ public class ProductDataTests
 
     static void Part(string productId, string partCode, bool closeout = false, bool sellable = true, DateTime? changed = null, string height = "1")
     {
-        Sql("INSERT INTO tbl_ProductPart (ParentCode, ProductCode, IsCloseout, IsSellable, LastChangeDate, Height, Width, Depth) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p5, @p5)", productId, partCode, closeout, sellable, (object)changed ?? DBNull.Value, height);
+        Sql("INSERT INTO tbl_ProductPart (ParentCode, ProductCode, IsCloseout, IsSellable, LastChangeDate, Height, Width, Depth) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p5, @p5)", productId, partCode, closeout, sellable, (object)changed ?? DBNull.Value, (object)height ?? DBNull.Value);
     }
 
     // Runs the SQL with its values as parameters @p0, @p1, ... and answers each row as its values joined by '|'.
