@@ -53,6 +53,12 @@ namespace ProductDataFinal
                     ErrorMessage.description = "wsVersion not found.";
                     errorCheck = true;
                 }
+                else if (request.GetProductRequest.productId == null || request.GetProductRequest.wsVersion == null || request.GetProductRequest.id == null)
+                {
+                    ErrorMessage.code = 120;
+                    ErrorMessage.description = "The following field(s) are required: [wsVersion,id,productId]";
+                    errorCheck = true;
+                }
                
                 else if (productResult.Count == 0 || productResult == null)
                 {
@@ -61,12 +67,6 @@ namespace ProductDataFinal
                     errorCheck = true;
                 }
 
-                else if (request.GetProductRequest.productId == null || request.GetProductRequest.wsVersion == null || request.GetProductRequest.id == null)
-                {
-                    ErrorMessage.code = 120;
-                    ErrorMessage.description = "The following field(s) are required: [wsVersion,id,productId]";
-                    errorCheck = true;
-                }
                 else if (request.GetProductRequest.id != null)
                 {
                     tbl_Customers = db.tbl_Customer.Where(c => c.Email == request.GetProductRequest.id).ToList();
