@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -623,7 +624,7 @@ namespace ProductDataFinal
             SmtpClient client = new SmtpClient();
             client.Host = "smtp.emailsrvr.com";
             client.Port = 587;
-            client.Credentials = new NetworkCredential("mailer@company.example", "SMTP_PASSWORD");
+            client.Credentials = new NetworkCredential(ConfigurationManager.AppSettings["SmtpUserName"], ConfigurationManager.AppSettings["SmtpPassword"]);
             client.DeliveryMethod = SmtpDeliveryMethod.Network;
             client.Send(msg);
         }
