@@ -626,7 +626,18 @@ namespace ProductDataFinal
             client.Port = 587;
             client.Credentials = new NetworkCredential(ConfigurationManager.AppSettings["SmtpUserName"], ConfigurationManager.AppSettings["SmtpPassword"]);
             client.DeliveryMethod = SmtpDeliveryMethod.Network;
-            client.Send(msg);
+            using (msg)
+            using (client)
+            {
+                try
+                {
+                    client.Send(msg);
+                }
+                catch (SmtpException)
+                {
+                    // The error is still answered and logged when the mail server can't take it.
+                }
+            }
         }
 
         public void InsertLogs(string webservice, string logs, string param, string email)
