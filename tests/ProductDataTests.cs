@@ -45,7 +45,7 @@ public class ProductDataTests
         var parts = product.Element(Service + "ProductPartArray").Elements(Service + "ProductPart").ToList();
         Assert.Equal(new[] { "T-GP-1", "T-GP-2", "T-GP-3" }, parts.Select(p => p.Element(Service + "partId").Value));
         Assert.Equal(new[] { "Black", "#000000", "Red", "#FF0000" }, parts.SelectMany(p => Leaves(p.Element(Service + "ColorArray"))));
-        // A part with no dimension row answers no dimensions, not the previous part's.
+        // A part with no dimension row answers an empty Dimension, not the previous part's.
         Assert.Equal(new[] { "0", "5.25", "0" }, parts.Select(p => p.Element(Service + "Dimension").Element(Service + "height").Value));
     }
 
