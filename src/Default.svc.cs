@@ -295,7 +295,7 @@ namespace ProductDataFinal
         public getProductDateModifiedResponse1 getProductDateModified(getProductDateModifiedRequest1 request)
         {
             getProductDateModifiedResponse1 getProductDateModifiedResponse1 = new getProductDateModifiedResponse1();
-            PromoStandards.InventoryService.Contract.v1.GetProductDateModifiedResponse getProductResponse = new PromoStandards.InventoryService.Contract.v1.GetProductDateModifiedResponse();
+            PromoStandards.InventoryService.Contract.v1.GetProductDateModifiedResponse getProductDateModifiedResponse = new PromoStandards.InventoryService.Contract.v1.GetProductDateModifiedResponse();
             PromoStandards.InventoryService.Contract.v1.ProductDateModified[] productDateArray = new PromoStandards.InventoryService.Contract.v1.ProductDateModified[0];
             PromoStandards.InventoryService.Contract.v1.ErrorMessage ErrorMessage = new PromoStandards.InventoryService.Contract.v1.ErrorMessage();
 
@@ -377,15 +377,15 @@ namespace ProductDataFinal
 
             if (errorCheck == true)
             {
-                getProductResponse.ErrorMessage = ErrorMessage;
+                getProductDateModifiedResponse.ErrorMessage = ErrorMessage;
                 logs = ErrorMessage.code + " | " + ErrorMessage.description;
             }
             else
             {
-                getProductResponse.ProductDateModifiedArray = productDateArray;
+                getProductDateModifiedResponse.ProductDateModifiedArray = productDateArray;
             }
 
-            getProductDateModifiedResponse1.GetProductDateModifiedResponse = getProductResponse;
+            getProductDateModifiedResponse1.GetProductDateModifiedResponse = getProductDateModifiedResponse;
             InsertLogs("Product Data -- getProductDateModified", logs, param, request.GetProductDateModifiedRequest.id);
 
 
@@ -396,8 +396,8 @@ namespace ProductDataFinal
         public getProductCloseOutResponse1 getProductCloseOut(getProductCloseOutRequest1 request)
         {
             getProductCloseOutResponse1 getProductCloseOutResponse1 = new getProductCloseOutResponse1();
-            PromoStandards.InventoryService.Contract.v1.GetProductCloseOutResponse getProductResponse = new PromoStandards.InventoryService.Contract.v1.GetProductCloseOutResponse();
-            PromoStandards.InventoryService.Contract.v1.ProductCloseOut[] productDateArray = new PromoStandards.InventoryService.Contract.v1.ProductCloseOut[0];
+            PromoStandards.InventoryService.Contract.v1.GetProductCloseOutResponse getProductCloseOutResponse = new PromoStandards.InventoryService.Contract.v1.GetProductCloseOutResponse();
+            PromoStandards.InventoryService.Contract.v1.ProductCloseOut[] productCloseOutArray = new PromoStandards.InventoryService.Contract.v1.ProductCloseOut[0];
             PromoStandards.InventoryService.Contract.v1.ErrorMessage ErrorMessage = new PromoStandards.InventoryService.Contract.v1.ErrorMessage();
 
             bool errorCheck = false;
@@ -408,7 +408,7 @@ namespace ProductDataFinal
             try
             {
                 var itms = db.usp_GetClosedOutItems().ToList();
-                productDateArray = new PromoStandards.InventoryService.Contract.v1.ProductCloseOut[itms.Count];
+                productCloseOutArray = new PromoStandards.InventoryService.Contract.v1.ProductCloseOut[itms.Count];
                 
                 if (request.GetProductCloseOutRequest.wsVersion != "1.0.0")
                 {
@@ -450,7 +450,7 @@ namespace ProductDataFinal
                     int i = 0;
                     foreach (var item in itms)
                     {
-                        productDateArray[i] = new PromoStandards.InventoryService.Contract.v1.ProductCloseOut
+                        productCloseOutArray[i] = new PromoStandards.InventoryService.Contract.v1.ProductCloseOut
                         {
 
                             productId = item.ParentCode,
@@ -475,15 +475,15 @@ namespace ProductDataFinal
 
             if (errorCheck == true)
             {
-                getProductResponse.ErrorMessage = ErrorMessage;
+                getProductCloseOutResponse.ErrorMessage = ErrorMessage;
                 logs = ErrorMessage.code + " | " + ErrorMessage.description;
             }
             else
             {
-                getProductResponse.ProductCloseOutArray = productDateArray;
+                getProductCloseOutResponse.ProductCloseOutArray = productCloseOutArray;
             }
 
-            getProductCloseOutResponse1.GetProductCloseOutResponse = getProductResponse;
+            getProductCloseOutResponse1.GetProductCloseOutResponse = getProductCloseOutResponse;
             InsertLogs("Product Data -- getProductCloseOut", logs, param, request.GetProductCloseOutRequest.id);
 
 
@@ -493,8 +493,8 @@ namespace ProductDataFinal
         public getProductSellableResponse1 getProductSellable(getProductSellableRequest1 request)
         {
             getProductSellableResponse1 getProductSellableResponse1 = new getProductSellableResponse1();
-            PromoStandards.InventoryService.Contract.v1.GetProductSellableResponse getProductResponse = new PromoStandards.InventoryService.Contract.v1.GetProductSellableResponse();
-            PromoStandards.InventoryService.Contract.v1.GetProductSellableResponseProductSellable[] productDateArray;
+            PromoStandards.InventoryService.Contract.v1.GetProductSellableResponse getProductSellableResponse = new PromoStandards.InventoryService.Contract.v1.GetProductSellableResponse();
+            PromoStandards.InventoryService.Contract.v1.GetProductSellableResponseProductSellable[] productSellableArray;
             
             PromoStandards.InventoryService.Contract.v1.ErrorMessage ErrorMessage = new PromoStandards.InventoryService.Contract.v1.ErrorMessage();
 
@@ -507,7 +507,7 @@ namespace ProductDataFinal
             var prodID = (request.GetProductSellableRequest.productId == null || request.GetProductSellableRequest.productId == "") ? "" : request.GetProductSellableRequest.productId;
             var partID = (request.GetProductSellableRequest.partId == null || request.GetProductSellableRequest.partId == "") ? "" : request.GetProductSellableRequest.partId;
             var itms = db.usp_GetSellableItems(prodID, partID, request.GetProductSellableRequest.isSellable).ToList();
-            productDateArray = new PromoStandards.InventoryService.Contract.v1.GetProductSellableResponseProductSellable[itms.Count];
+            productSellableArray = new PromoStandards.InventoryService.Contract.v1.GetProductSellableResponseProductSellable[itms.Count];
             
 
             if (request.GetProductSellableRequest.wsVersion != "1.0.0")
@@ -548,7 +548,7 @@ namespace ProductDataFinal
                 int i = 0;
                 foreach (var item in itms)
                 {
-                    productDateArray[i] = new PromoStandards.InventoryService.Contract.v1.GetProductSellableResponseProductSellable
+                    productSellableArray[i] = new PromoStandards.InventoryService.Contract.v1.GetProductSellableResponseProductSellable
                     {
 
                         productId = item.DetailDescription,
@@ -563,15 +563,15 @@ namespace ProductDataFinal
            
             if (errorCheck == true)
             {
-                getProductResponse.ErrorMessage = ErrorMessage;
+                getProductSellableResponse.ErrorMessage = ErrorMessage;
                 logs = ErrorMessage.code + " | " + ErrorMessage.description;
             }
             else
             {
-                getProductResponse.ProductSellableArray = productDateArray;
+                getProductSellableResponse.ProductSellableArray = productSellableArray;
             }
 
-            getProductSellableResponse1.GetProductSellableResponse = getProductResponse;
+            getProductSellableResponse1.GetProductSellableResponse = getProductSellableResponse;
             
             var param = "ProductId: " + request.GetProductSellableRequest.productId + " | PartId: " + request.GetProductSellableRequest.partId + " | Sellable: " + request.GetProductSellableRequest.isSellable;
             InsertLogs("Product Data -- getProductSellable", logs, param, request.GetProductSellableRequest.id);
