@@ -97,10 +97,10 @@ namespace ProductDataFinal
                 {
                     string productId = productResult.FirstOrDefault().ProductId.ToString();
                     
-                    var keyworkArr = productResult.FirstOrDefault().ProductKeyworkArray.Split(',');
-                    ProductKeywordArr = new PromoStandards.InventoryService.Contract.v1.ProductKeyword[keyworkArr.Length];
+                    var keywordArr = productResult.FirstOrDefault().ProductKeyworkArray.Split(',');
+                    ProductKeywordArr = new PromoStandards.InventoryService.Contract.v1.ProductKeyword[keywordArr.Length];
                     int i = 0;
-                    foreach(var val in keyworkArr)
+                    foreach(var val in keywordArr)
                     {
                         ProductKeywordArr[i] = new PromoStandards.InventoryService.Contract.v1.ProductKeyword
                         {
@@ -113,12 +113,12 @@ namespace ProductDataFinal
                     var productCategoryResult = db.usp_GetProductCategoryById(request.GetProductRequest.productId).ToList();
                     ProductCategoryArr = new PromoStandards.InventoryService.Contract.v1.ProductCategory[productCategoryResult.Count];
                     int x = 0;
-                    foreach (var y in productCategoryResult)
+                    foreach (var productCategory in productCategoryResult)
                     {
                         ProductCategoryArr[x] = new PromoStandards.InventoryService.Contract.v1.ProductCategory
                         {
-                            category = y.CategoryName,
-                            subCategory = (y.SubCategoryName == "") ? null : y.SubCategoryName
+                            category = productCategory.CategoryName,
+                            subCategory = (productCategory.SubCategoryName == "") ? null : productCategory.SubCategoryName
                         };
                         x++;
                     }
@@ -163,7 +163,7 @@ namespace ProductDataFinal
                         foreach (var dimens in prod_dimension)
                         {
                             
-                            double isNumericHeight = 0, isNumericWidth = 0, isNumericDeptrh = 0;
+                            double isNumericHeight = 0, isNumericWidth = 0, isNumericDepth = 0;
                             decimal height = new decimal(), width = new decimal(), depth = new decimal();
                             
                             if(double.TryParse(dimens.Height, out isNumericHeight))
@@ -174,7 +174,7 @@ namespace ProductDataFinal
                             {
                                 width = Convert.ToDecimal(dimens.Width);
                             }
-                            if (double.TryParse(dimens.Depth, out isNumericDeptrh))
+                            if (double.TryParse(dimens.Depth, out isNumericDepth))
                             {
                                 depth = Convert.ToDecimal(dimens.Depth);
                             }
