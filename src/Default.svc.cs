@@ -95,7 +95,7 @@ namespace ProductDataFinal
 
                 if (errorCheck == false)
                 {
-                    string productId = productResult.FirstOrDefault().ProductId.ToString();
+                    string productId = productResult.FirstOrDefault().ProductId;
                     
                     var keywordArr = productResult.FirstOrDefault().ProductKeyworkArray.Split(',');
                     ProductKeywordArr = new PromoStandards.InventoryService.Contract.v1.ProductKeyword[keywordArr.Length];
@@ -271,7 +271,7 @@ namespace ProductDataFinal
             catch (Exception ex)
             {
                 ErrorMessage.code = 999;
-                ErrorMessage.description = ex.Message.ToString();
+                ErrorMessage.description = ex.Message;
                 getProductResponse.ErrorMessage = ErrorMessage;
                 errorCheck = true;
             }
