@@ -182,10 +182,10 @@ public class ProductDataTests
 
     static void Part(string productId, string partCode, bool closeout = false, bool sellable = true, DateTime? changed = null, string height = "1")
     {
-        Sql("INSERT INTO tbl_ProductPart (ParentCode, ProductCode, IsCloseout, IsSellable, LastChangeDate, Height, Width, Depth) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p5, @p5)", productId, partCode, closeout, sellable, (object)changed ?? DBNull.Value, (object)height ?? DBNull.Value);
+        Sql("INSERT INTO tbl_ProductPart (ParentCode, ProductCode, IsCloseout, IsSellable, LastChangeDate, Height, Width, Depth) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p5, @p5)", productId, partCode, closeout, sellable, changed, height);
     }
 
-    // Runs the SQL with its values as parameters @p0, @p1, ... and answers each row as its values joined by '|'.
+    // Runs the SQL with its values as parameters @p0, @p1, ... (null: NULL) and answers each row as its values joined by '|'.
     static List<string> Sql(string sql, params object[] values)
     {
         using var connection = new NpgsqlConnection(Database);
@@ -193,7 +193,7 @@ public class ProductDataTests
         using var command = new NpgsqlCommand(sql, connection);
         for (int i = 0; i < values.Length; i++)
         {
-            command.Parameters.AddWithValue("p" + i, values[i]);
+            command.Parameters.AddWithValue("p" + i, values[i] ?? DBNull.Value);
         }
         using var reader = command.ExecuteReader();
         var rows = new List<string>();
