@@ -35,7 +35,7 @@ namespace ProductDataFinal
             PromoStandards.InventoryService.Contract.v1.ProductProductPart[] ProductPartArr ;
             PromoStandards.InventoryService.Contract.v1.RelatedProduct[] RelatedProductArr ;
             PromoStandards.InventoryService.Contract.v1.Color[] ColorArray ;
-            PromoStandards.InventoryService.Contract.v1.Dimension Dimension = new PromoStandards.InventoryService.Contract.v1.Dimension();
+            PromoStandards.InventoryService.Contract.v1.Dimension Dimension ;
             PromoStandards.InventoryService.Contract.v1.ErrorMessage ErrorMessage = new PromoStandards.InventoryService.Contract.v1.ErrorMessage();
 
             bool errorCheck = false;
